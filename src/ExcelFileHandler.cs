@@ -26,12 +26,20 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
         public ExcelFileHandler(string path,  IFormFile source)
         {
             FileStream = new FileStream(path, FileMode.Create);
-            ExcelEngine = new ExcelEngine();
-            source.CopyTo(FileStream);
+            try
+            {
+                ExcelEngine = new ExcelEngine();
+                source.CopyTo(FileStream);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
-        public ExcelFileHandler(string fileVirtualPath, FileMode fileMode)
+        public ExcelFileHandler(string fileVirtualPath, FileMode fileMode, FileAccess fileAccess = FileAccess.ReadWrite)
         {
-            FileStream = new FileStream(fileVirtualPath, fileMode);
+            FileStream = new FileStream(fileVirtualPath, fileMode, fileAccess);
             ExcelEngine = new ExcelEngine();
         }
         public MemoryStream SaveMemoryStream()
@@ -43,6 +51,8 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
         }
         public void SaveFileStream()
         {
+            // Truncating also rewinds, so the workbook replaces what the file held.
+            FileStream!.SetLength(0);
             Workbook.SaveAs(FileStream);
         }
         /// <summary>

@@ -195,7 +195,7 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
             try
             {
                 string templateFilePath = Path.Combine(foderPatch, templateExcel);
-                excelHandler = new ExcelFileHandler(templateFilePath, FileMode.Open);
+                excelHandler = new ExcelFileHandler(templateFilePath, FileMode.Open, FileAccess.Read);
                 excelHandler.DefaultConfigureExcel();
                 return await Task.FromResult(excelHandler.SaveMemoryStream());
             }

@@ -19,8 +19,16 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
         public WordFileHandler(string path, IFormFile source)
         {
             FileStream = new FileStream(path, FileMode.Create);
-            WordDocument = new WordDocument();
-            source.CopyTo(FileStream);
+            try
+            {
+                WordDocument = new WordDocument();
+                source.CopyTo(FileStream);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
         public WordFileHandler(string fileVirtualPath, FileMode fileMode)
         {
@@ -36,6 +44,8 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
         }
         public void SaveFileStream()
         {
+            // Truncating also rewinds, so the document replaces what the file held.
+            FileStream!.SetLength(0);
             WordDocument!.Save(FileStream, FormatType.Docx);
         }
         /// <summary>
@@ -44,6 +54,7 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
         public void DefaultConfigureWord()
         {
             FileStream!.Position = 0;
+            WordDocument?.Dispose();
             WordDocument = new WordDocument(FileStream, FormatType.Docx);
         }
         // Lấy ra document từ khi đã tạo hoặc mở document

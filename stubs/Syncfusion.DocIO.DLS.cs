@@ -9,7 +9,7 @@ using System.Linq;
 namespace Syncfusion.DocIO.DLS
 {
     /// <summary>
-    /// Holds the document in memory, so saving may replace what the stream it came from holds.
+    /// Holds the document in memory; Save writes it at the stream's position, as it finds the stream.
     /// </summary>
     public class WordDocument : IDisposable
     {
@@ -30,8 +30,9 @@ namespace Syncfusion.DocIO.DLS
 
         public void Save(Stream stream, FormatType formatType)
         {
-            stream.SetLength(0);
-            _document.Clone(stream).Dispose();
+            var content = new MemoryStream();
+            _document.Clone(content).Dispose();
+            content.WriteTo(stream);
         }
 
         /// <summary>

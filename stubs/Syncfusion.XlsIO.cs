@@ -70,7 +70,7 @@ namespace Syncfusion.XlsIO
         private readonly List<IWorkbook> _opened = new();
 
         /// <summary>
-        /// Reads the whole stream into memory, so saving may later replace what the stream holds.
+        /// Reads the whole stream into memory; SaveAs writes at the stream's position, as it finds the stream.
         /// </summary>
         public IWorkbook Open(Stream stream)
         {
@@ -112,8 +112,9 @@ namespace Syncfusion.XlsIO
         /// </summary>
         public void SaveAs(Stream stream)
         {
-            stream.SetLength(0);
-            _book.SaveAs(stream);
+            var content = new MemoryStream();
+            _book.SaveAs(content);
+            content.WriteTo(stream);
         }
 
         public void Close()

@@ -24,15 +24,18 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport.Tests
                 document.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("Hello Word")))));
             }
             var path = Path.Combine(TestFiles.NewFolder(), "upload.docx");
+            long length;
             using (var handler = new WordFileHandler(path, TestFiles.Upload(source.ToArray(), "letter.docx")))
             {
                 handler.DefaultConfigureWord();
                 Assert.Equal("Hello Word", handler.GetDocument().GetText());
                 using var memory = handler.SaveMemoryStream();
                 Assert.Equal("Hello Word", TextOf(memory));
+                length = memory.Length;
                 handler.SaveFileStream();
             }
             using var saved = File.OpenRead(path);
+            Assert.Equal(length, saved.Length);
             Assert.Equal("Hello Word", TextOf(saved));
         }
 
