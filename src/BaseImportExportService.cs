@@ -70,7 +70,7 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
             var pagedData = await action(applicationId, queryModel);
             int totalPages = pagedData.TotalPages;
             List<T> navigations = pagedData.Content.ToList();
-            LogExportProgress<T>(1);
+            LogExportProgress<T>(currentPage);
             // Page 1 was already fetched above, so the loop starts at 2 and does nothing when
             // there is a single page or none.
             currentPage = 2;
