@@ -69,7 +69,7 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
             queryModel.CurrentPage = currentPage;
             var pagedData = await action(applicationId, queryModel);
             int totalPages = pagedData.TotalPages;
-            List<T> navigations = pagedData.Content.ToList();
+            List<T> exportItems = pagedData.Content.ToList();
             LogExportProgress<T>(currentPage);
             // Page 1 was already fetched above, so the loop starts at 2 and does nothing when
             // there is a single page or none.
@@ -79,14 +79,14 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
                 queryModel.CurrentPage = currentPage;
                 LogExportProgress<T>(currentPage);
                 pagedData = await action(applicationId, queryModel);
-                navigations.AddRange(pagedData.Content);
+                exportItems.AddRange(pagedData.Content);
                 currentPage++;
             }
 
             // The target files are cleared only after all pages are fetched, so a failed fetch
             // leaves an earlier export in place.
             var filePathExport = PrepareFileExport(rootPath, filename);
-            await HandleExportDataToJsonFileAsync(navigations, filePathExport);
+            await HandleExportDataToJsonFileAsync(exportItems, filePathExport);
         }
         /// <summary>
         /// The payload is wrapped as a single Data string; when the EncodeData setting is true it
