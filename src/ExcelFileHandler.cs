@@ -138,15 +138,15 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
         /// Shared look for every style: thin borders on all four edges, Times New Roman 12 and
         /// wrapped text.
         /// </summary>
-        private static void StyleBase(IStyle tableRow)
+        private static void StyleBase(IStyle style)
         {
-            tableRow.Borders[ExcelBordersIndex.EdgeLeft].LineStyle = ExcelLineStyle.Thin;
-            tableRow.Borders[ExcelBordersIndex.EdgeRight].LineStyle = ExcelLineStyle.Thin;
-            tableRow.Borders[ExcelBordersIndex.EdgeTop].LineStyle = ExcelLineStyle.Thin;
-            tableRow.Borders[ExcelBordersIndex.EdgeBottom].LineStyle = ExcelLineStyle.Thin;
-            tableRow.Font.FontName = "Times New Roman";
-            tableRow.Font.Size = 12;
-            tableRow.WrapText = true;
+            style.Borders[ExcelBordersIndex.EdgeLeft].LineStyle = ExcelLineStyle.Thin;
+            style.Borders[ExcelBordersIndex.EdgeRight].LineStyle = ExcelLineStyle.Thin;
+            style.Borders[ExcelBordersIndex.EdgeTop].LineStyle = ExcelLineStyle.Thin;
+            style.Borders[ExcelBordersIndex.EdgeBottom].LineStyle = ExcelLineStyle.Thin;
+            style.Font.FontName = "Times New Roman";
+            style.Font.Size = 12;
+            style.WrapText = true;
         }
     }
 }
